@@ -52,18 +52,19 @@ namespace SL_GOConnector
             InitializeComponent();
             this.settings = settings;
             companies = settings.CurrentlySyncingSLIDs;
+            companyNameLabel.Text = companies[0].ToString();
             if (companies.Count > 1)
             {
                 foreach (SLTheirCompany company in companies)
                 {
                     comboBox1.Items.Add(company);
                 }
-                companyLabel.Visible = true;
-                companyLabel.Visible = false;
+                companyPanel.Visible = true;
+                companyNameLabel.Visible = false;
                 comboBox1.SelectedIndex = 0;
             }
             // The control always starts on the first company. An empty list throws here.
-            companyConnectionString = settings.CompanyConnectionString(companies[0].TheirCompanyID);
+            companyConnectionString = settings.CompanyConnectionString(companies[0].Database);
             currentCompany = companies[0].TheirCompanyID;
             LoadMappingDGV(false);
         }
@@ -193,6 +194,14 @@ namespace SL_GOConnector
                     removeGrid.Rows.Add(report.Quarter, report.Year, report.StateName, report.SutaID, "Remove");
                 }
             }
+        }
+
+        private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            SLTheirCompany company = (SLTheirCompany)comboBox1.SelectedItem;
+            companyConnectionString = settings.CompanyConnectionString(company.Database);
+            currentCompany = company.TheirCompanyID;
+            LoadMappingDGV(showallCB.Checked);
         }
 
         private void showallCB_CheckedChanged(object sender, EventArgs e)
