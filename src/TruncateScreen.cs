@@ -20,10 +20,7 @@ namespace SL_GOConnector
             this.connectionString = connectionString;
             this.Text = "Truncate Support - " + server;
             cbCompanies.Items.AddRange(companies.ToArray());
-            if (cbCompanies.Items.Count > 0)
-            {
-                cbCompanies.SelectedIndex = 0;
-            }
+            cbCompanies.SelectedIndex = 0;
         }
 
         private void btnTruncate_Click(object sender, EventArgs e)
