@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -80,7 +81,7 @@ namespace SqlServerStandIn
                 while ((message = ReadMessage(out type, out status)) != null)
                 {
                     // A pooled connection that is handed out again asks for a reset first.
-                    if ((status & 0x18) != 0 && loginDatabase != null)
+                    if ((status & 0x18) != 0 && loginDatabase != null && databaseName != loginDatabase)
                     {
                         Open(loginDatabase);
                     }
@@ -96,7 +97,7 @@ namespace SqlServerStandIn
                             }
                             break;
                         case SqlBatch:
-                            Batch(Encoding.Unicode.GetString(message, BitConverter.ToInt32(message, 0), message.Length - BitConverter.ToInt32(message, 0)));
+                            Batch(message);
                             break;
                         case Rpc:
                             Procedure(message);
@@ -240,8 +241,10 @@ namespace SqlServerStandIn
             return true;
         }
 
-        void Batch(string sql)
+        void Batch(byte[] m)
         {
+            int headers = BitConverter.ToInt32(m, 0);
+            string sql = Encoding.Unicode.GetString(m, headers, m.Length - headers);
             Match use = UseStatement.Match(sql);
             if (!use.Success)
             {
@@ -295,7 +298,7 @@ namespace SqlServerStandIn
                 Send();
                 return;
             }
-            Execute((string)values[0].Value, values.GetRange(Math.Min(2, values.Count), Math.Max(0, values.Count - 2)), true);
+            Execute((string)values[0].Value, values.Skip(2).ToList(), true);
         }
 
         static object ReadValue(byte[] m, ref int pos)
