@@ -232,13 +232,16 @@ namespace SL_GOConnector
                 {
                     cbTheirCompanies.SelectedIndex = 0;
                 }
-
-                settingsUpTheScreen = false;
             }
 
             catch (Exception ex)
             {
                 Logger.WriteToLog("Error Loading SLConfigControl2", ex);
+            }
+
+            finally
+            {
+                settingsUpTheScreen = false;
             }
         }
 

@@ -87,6 +87,18 @@ namespace SL_GOConnector.Tests
         }
 
         [Fact]
+        public void AfterAReloadThatFailsATickStillDeletesTheLookbackRows()
+        {
+            page.SetupConfigControl2();
+            settings.CurrentlySyncingSLIDs.Add(A);
+            page.SetupConfigControl2();
+
+            Tick("HOURLY", true);
+
+            Assert.Equal(new[] { "CheckLookbackDate 20 2026-11" }, Query(A, "SELECT Name FROM GO_Extras"));
+        }
+
+        [Fact]
         public void LookbackRowsGoOnlyWhenTheTickedSetChanges()
         {
             page.SetupConfigControl2();
