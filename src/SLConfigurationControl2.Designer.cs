@@ -73,7 +73,7 @@ namespace SL_GOConnector
             this.clbLimitingValues.Name = "clbLimitingValues";
             this.clbLimitingValues.Size = new System.Drawing.Size(489, 124);
             this.clbLimitingValues.TabIndex = 24;
-            this.clbLimitingValues.SelectedIndexChanged += new System.EventHandler(this.clbLimitingValues_SelectedIndexChanged_1);
+            this.clbLimitingValues.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.clbLimitingValues_ItemCheck);
             // 
             // cbTheirCompanies
             // 

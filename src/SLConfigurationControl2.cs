@@ -417,7 +417,7 @@ namespace SL_GOConnector
         // ticked CheckListBox 
         private void clbLimitingValues_SelectedIndexChanged_1(object sender, EventArgs e)
         {
-            // CheckOnClick is set, so clicking an item runs this handler.
+            // Runs from clbLimitingValues_ItemCheck once an item's check has changed.
             SLTheirCompany company = (SLTheirCompany)cbTheirCompanies.SelectedItem;
             // If the before and after are not equal, then the index has changed and we need to blow away the
             // previous paychecks they imported so that the cread will import full amounts.
@@ -469,6 +469,19 @@ namespace SL_GOConnector
                         Logger.WriteToLog("Error refreshing checksums", exc);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// A click or the space bar can change a check without changing the selected index.
+        /// ItemCheck comes before CheckedItems changes, so the handler above runs once it has.
+        /// Before the page has its window only code sets checks, and BeginInvoke would throw.
+        /// </summary>
+        private void clbLimitingValues_ItemCheck(object sender, ItemCheckEventArgs e)
+        {
+            if (this.IsHandleCreated)
+            {
+                this.BeginInvoke(new EventHandler(clbLimitingValues_SelectedIndexChanged_1), sender, e);
             }
         }
 

@@ -35,11 +35,15 @@ namespace SL_GOConnector.Tests
             get { return Find<CheckedListBox>(page, "clbLimitingValues"); }
         }
 
+        /// <summary>
+        /// Selects the pay group, then sets its box as the space bar does, and lets the page run.
+        /// </summary>
         void Tick(string payGroup, bool ticked)
         {
             int index = PayGroups.Items.IndexOf(payGroup);
-            PayGroups.SetItemChecked(index, ticked);
             PayGroups.SelectedIndex = index;
+            PayGroups.SetItemChecked(index, ticked);
+            Application.DoEvents();
         }
 
         [Fact]
