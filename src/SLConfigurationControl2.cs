@@ -259,9 +259,17 @@ namespace SL_GOConnector
 
         private void btnSqlSupport_Click(object sender, EventArgs e)
         {
-            string database = this.settings.CurrentlySyncingSLIDs[0].Database;
-            SqlRunner sr = new SqlRunner(settings.Server, database, settings.Username, settings.Password, settings.CompanyConnectionString(database));
-            sr.Show();
+            try
+            {
+                string database = this.settings.CurrentlySyncingSLIDs[0].Database;
+                SqlRunner sr = new SqlRunner(settings.Server, database, settings.Username, settings.Password, settings.CompanyConnectionString(database));
+                sr.Show();
+            }
+
+            catch (Exception exc)
+            {
+                Logger.WriteToLog("Error showing Sql Support Screen", exc);
+            }
         }
 
         /// <summary>
@@ -274,24 +282,26 @@ namespace SL_GOConnector
         {
             try
             {
-                SqlConnection con = new SqlConnection(settings.CompanyConnectionString(company.Database));
-                con.Open();
-                Logger.WriteToLog("Deleting LookBack date because the client wants to upload a new stub type or has changed filter settings...");
+                using (SqlConnection con = new SqlConnection(settings.CompanyConnectionString(company.Database)))
+                {
+                    con.Open();
+                    Logger.WriteToLog("Deleting LookBack date because the client wants to upload a new stub type or has changed filter settings...");
 
-                SqlCommand sqlpaycheck = new SqlCommand(
-                    // purging the lookback dates so when the user switches we go back to the date where it matters
-                    "DELETE FROM GO_Extras where Name like @NamePattern",
-                    con
-                );
-                // This is a prefix match. For TheirCompanyID 10 the pattern is "CheckLookbackDate
-                // 10%", which also matches names for ID 100.
-                sqlpaycheck.Parameters.AddWithValue("@NamePattern", "CheckLookbackDate " + company.TheirCompanyID + "%");
-                // CommandTimeout is in seconds, so 3600000 is 1000 hours.
-                sqlpaycheck.CommandTimeout = 3600000;
-                sqlpaycheck.CommandType = CommandType.Text;
-                sqlpaycheck.ExecuteNonQuery();
-                con.Close();
-                Logger.WriteToLog("Successfully truncated pay run checksums");
+                    SqlCommand sqlpaycheck = new SqlCommand(
+                        // purging the lookback dates so when the user switches we go back to the date where it matters
+                        "DELETE FROM GO_Extras where Name like @NamePattern",
+                        con
+                    );
+                    // This is a prefix match. For TheirCompanyID 10 the pattern is "CheckLookbackDate
+                    // 10%", which also matches names for ID 100.
+                    sqlpaycheck.Parameters.AddWithValue("@NamePattern", "CheckLookbackDate " + company.TheirCompanyID + "%");
+                    // CommandTimeout is in seconds, so 3600000 is 1000 hours.
+                    sqlpaycheck.CommandTimeout = 3600000;
+                    sqlpaycheck.CommandType = CommandType.Text;
+                    sqlpaycheck.ExecuteNonQuery();
+                    con.Close();
+                    Logger.WriteToLog("Successfully truncated pay run checksums");
+                }
             }
 
             catch (Exception exc)
@@ -506,13 +516,21 @@ namespace SL_GOConnector
         }
 
         /// <summary>
-        /// Uses the first syncing company's database, so at least one company must be syncing.
+        /// Uses the first syncing company's database. With none syncing, the error is logged.
         /// </summary>
         private void btnSqlSupport_Click_1(object sender, EventArgs e)
         {
-            string database = this.settings.CurrentlySyncingSLIDs[0].Database;
-            SqlRunner sr = new SqlRunner(settings.Server, database, settings.Username, settings.Password, settings.CompanyConnectionString(database));
-            sr.Show();
+            try
+            {
+                string database = this.settings.CurrentlySyncingSLIDs[0].Database;
+                SqlRunner sr = new SqlRunner(settings.Server, database, settings.Username, settings.Password, settings.CompanyConnectionString(database));
+                sr.Show();
+            }
+
+            catch (Exception exc)
+            {
+                Logger.WriteToLog("Error showing Sql Support Screen", exc);
+            }
         }
 
         /// <summary>
