@@ -35,7 +35,7 @@ namespace SL_GOConnector
         private void InitializeComponent()
         {
             this.companyPanel = new System.Windows.Forms.Panel();
-            this.comboBox1 = new System.Windows.Forms.ComboBox();
+            this.companyComboBox = new System.Windows.Forms.ComboBox();
             this.companyLabel = new System.Windows.Forms.Label();
             this.companyNameLabel = new System.Windows.Forms.Label();
             this.removeGrid = new System.Windows.Forms.DataGridView();
@@ -51,21 +51,21 @@ namespace SL_GOConnector
             // 
             // companyPanel
             // 
-            this.companyPanel.Controls.Add(this.comboBox1);
+            this.companyPanel.Controls.Add(this.companyComboBox);
             this.companyPanel.Location = new System.Drawing.Point(86, 12);
             this.companyPanel.Name = "companyPanel";
             this.companyPanel.Size = new System.Drawing.Size(200, 30);
             this.companyPanel.TabIndex = 0;
             this.companyPanel.Visible = false;
             // 
-            // comboBox1
+            // companyComboBox
             // 
-            this.comboBox1.FormattingEnabled = true;
-            this.comboBox1.Location = new System.Drawing.Point(4, 4);
-            this.comboBox1.Name = "comboBox1";
-            this.comboBox1.Size = new System.Drawing.Size(193, 21);
-            this.comboBox1.TabIndex = 0;
-            this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+            this.companyComboBox.FormattingEnabled = true;
+            this.companyComboBox.Location = new System.Drawing.Point(4, 4);
+            this.companyComboBox.Name = "companyComboBox";
+            this.companyComboBox.Size = new System.Drawing.Size(193, 21);
+            this.companyComboBox.TabIndex = 0;
+            this.companyComboBox.SelectedIndexChanged += new System.EventHandler(this.companyComboBox_SelectedIndexChanged);
             // 
             // companyLabel
             // 
@@ -160,7 +160,7 @@ namespace SL_GOConnector
         #endregion
 
         private Panel companyPanel;
-        private ComboBox comboBox1;
+        private ComboBox companyComboBox;
         private Label companyLabel;
         private Label companyNameLabel;
         private DataGridView removeGrid;

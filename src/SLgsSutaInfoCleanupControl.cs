@@ -57,11 +57,11 @@ namespace SL_GOConnector
             {
                 foreach (SLTheirCompany company in companies)
                 {
-                    comboBox1.Items.Add(company);
+                    companyComboBox.Items.Add(company);
                 }
                 companyPanel.Visible = true;
                 companyNameLabel.Visible = false;
-                comboBox1.SelectedIndex = 0;
+                companyComboBox.SelectedIndex = 0;
             }
             // The control always starts on the first company. An empty list throws here.
             companyConnectionString = settings.CompanyConnectionString(companies[0].Database);
@@ -78,7 +78,6 @@ namespace SL_GOConnector
             }
             DataGridView dgv = (DataGridView)sender;
             DataGridViewColumn dgvColumn = dgv.Columns[e.ColumnIndex];
-            DataGridViewCell dgvcell = dgv[e.ColumnIndex, e.RowIndex];
             DataGridViewRow dgvRow = dgv.Rows[e.RowIndex];
 
             // This must match the designer's header text. Cells 0 to 3 must stay in the order
@@ -196,9 +195,9 @@ namespace SL_GOConnector
             }
         }
 
-        private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void companyComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            SLTheirCompany company = (SLTheirCompany)comboBox1.SelectedItem;
+            SLTheirCompany company = (SLTheirCompany)companyComboBox.SelectedItem;
             companyConnectionString = settings.CompanyConnectionString(company.Database);
             currentCompany = company.TheirCompanyID;
             LoadMappingDGV(showallCB.Checked);

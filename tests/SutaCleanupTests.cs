@@ -58,7 +58,7 @@ namespace SL_GOConnector.Tests
             Assert.True(Find<Panel>(page, "companyPanel").Visible);
             Assert.False(Find<Label>(page, "companyNameLabel").Visible);
 
-            Find<ComboBox>(page, "comboBox1").SelectedIndex = 1;
+            Find<ComboBox>(page, "companyComboBox").SelectedIndex = 1;
 
             Assert.Equal("20", page.currentCompany);
             Assert.Equal(new[] { "3|2025|TX|T1", "3|2025|TX|T2" }, Listed(page).OrderBy(s => s));
