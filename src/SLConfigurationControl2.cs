@@ -103,9 +103,7 @@ namespace SL_GOConnector
                 Logger.WriteToLog("Cycling through syncing databases and gathering paygrpids");
                 foreach (SLTheirCompany comp in settings.CurrentlySyncingSLIDs)
                 {
-                    SqlConnection con = new SqlConnection(settings.CompanyConnectionString(comp.Database));
-
-                    try
+                    using (SqlConnection con = new SqlConnection(settings.CompanyConnectionString(comp.Database)))
                     {
                         con.Open();
                         // Switches the open connection to the company's database before the pay
@@ -121,7 +119,7 @@ namespace SL_GOConnector
                         );
                         // A null CompanyId becomes an empty string, so the query returns only pay
                         // groups whose CpnyId is empty.
-                        getPaygrpIds.Parameters.AddWithValue("@CpnyId", (object)comp.CompanyId ?? string.Empty);
+                        getPaygrpIds.Parameters.AddWithValue("@CpnyId", comp.CompanyId ?? string.Empty);
                         using (GSSqlDataReader reader =
                             (GSSqlDataReader)getPaygrpIds.ExecuteReader())
                         {
@@ -141,14 +139,6 @@ namespace SL_GOConnector
                                     payGroupLimitingValues[comp].Add(reader.GetString(0).Trim());
                                 }
                             }
-                        }
-                    }
-
-                    finally
-                    {
-                        if (con != null)
-                        {
-                            con.Dispose();
                         }
                     }
                 }
