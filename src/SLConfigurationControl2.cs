@@ -415,7 +415,7 @@ namespace SL_GOConnector
 
         // This method wipes out all previous checksums when we change any of the options below from a previously
         // ticked CheckListBox 
-        private void clbLimitingValues_SelectedIndexChanged_1(object sender, EventArgs e)
+        private void clbLimitingValues_CheckedItemsChanged(object sender, EventArgs e)
         {
             // Runs from clbLimitingValues_ItemCheck once an item's check has changed.
             SLTheirCompany company = (SLTheirCompany)cbTheirCompanies.SelectedItem;
@@ -481,7 +481,7 @@ namespace SL_GOConnector
         {
             if (this.IsHandleCreated)
             {
-                this.BeginInvoke(new EventHandler(clbLimitingValues_SelectedIndexChanged_1), sender, e);
+                this.BeginInvoke(new EventHandler(clbLimitingValues_CheckedItemsChanged), sender, e);
             }
         }
 
